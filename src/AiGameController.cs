@@ -281,6 +281,7 @@ public class AIGameController : MonoBehaviour {
 		} else if (iCon.released) {
 			Destroy(glow);
 			glow = null;
+			lastDir = ' ';
 			// Releasing without a preview leaves the turn with the player.
 			if (currentEdge != null) {
 				AddEdge();
@@ -503,7 +504,7 @@ public class AIGameController : MonoBehaviour {
 		}
 		square.SetActive(true);
 		// There are 24 boxes, so 13 wins outright and 12 each is a tie.
-		if (p1Score >= 13 || p2Score >= 13 || (p1Score == 12 && p2Score == 12)) {
+		if (playing && (p1Score >= 13 || p2Score >= 13 || (p1Score == 12 && p2Score == 12))) {
 			GameOver();
 		}
 	}
