@@ -30,6 +30,7 @@ public class AIInputController : MonoBehaviour {
 				touched = true;
 				released = false;
 				firstTouch = GetWorld(touch.position);
+				currentLocation = firstTouch;
 			} 
 		 	if (touch.phase == TouchPhase.Moved) {
 				currentLocation = GetWorld(touch.position);

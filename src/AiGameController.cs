@@ -119,7 +119,8 @@ public class AIGameController : MonoBehaviour {
 				}
 			} else {
 				// Otherwise it completes any box with 3 sides. If there is none, it looks for a
-				// box with at most 1 side, giving up after 24 random picks.
+				// box with at most 1 side, giving up after 24 random picks; if the last pick is
+				// full, any box with a free side is taken.
 				foreach (GameObject square in squares) {
 					if (square.GetComponent<SquareController>().localEdges == 3) {
 						AIDrawLine(square);
@@ -134,8 +135,10 @@ public class AIGameController : MonoBehaviour {
 						square = GetRandSq();
 						escape++;
 					}
-					AIDrawLine(square);
-					gotIt = true;
+					if (square.GetComponent<SquareController>().localEdges < 4) {
+						AIDrawLine(square);
+						gotIt = true;
+					}
 				}
 				if (!gotIt) {
 					GameObject square = GetRandSq();
@@ -231,10 +234,10 @@ public class AIGameController : MonoBehaviour {
 					ShowGlow();
 					float x = 0f;
 					float y = 0f;
-					char dir = FindDir(roundedFT, iCon.currentLocation);
+					char dir = iCon.currentLocation.Equals(iCon.firstTouch) ? ' ' : FindDir(roundedFT, iCon.currentLocation);
 					// The preview edge is rebuilt only when the drag direction changes, not on
-					// every frame. If that spot is taken, currentEdge stays null and release does
-					// nothing.
+					// every frame. Until the finger moves there is no direction. If that spot is
+					// taken, currentEdge stays null and release does nothing.
 					if (lastDir != dir) {
 						Destroy(currentEdge);
 						currentEdge = null;
