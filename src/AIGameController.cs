@@ -81,24 +81,24 @@ public class AIGameController : MonoBehaviour {
 		// EndTurn sets turn to false each time the computer's turn begins, so this makes one move
 		// per turn.
 		if (!turn) {
-			bool a = false;
+			bool weakMove = false;
 			bool gotIt = false;
 			float rand = Random.Range(0.00f, 100.00f);
 			int escape = 0;
 			//Easy <= 25, Medium <= 15, Hard <= 10, Expert <= 5
 			if (difficulty == 0) {
-				a = rand <= 25.00f;
+				weakMove = rand <= 25.00f;
 			} else if (difficulty == 1) {
-				a = rand <= 15.00f;
+				weakMove = rand <= 15.00f;
 			} else if (difficulty == 2) {
-				a = rand <= 10.00f;
+				weakMove = rand <= 10.00f;
 			} else {
-				a = rand <= 5.00f;
+				weakMove = rand <= 5.00f;
 			}
 
-			// With chance a, the computer plays a weak move: it draws on a box that already has 2
+			// With that chance, the computer plays a weak move: it draws on a box that already has 2
 			// sides, which can leave that box open for the player.
-			if (a) {
+			if (weakMove) {
 				foreach (GameObject square in squares) {
 					if (square.GetComponent<SquareController>().localEdges == 2) {
 						AIDrawLine(square);
