@@ -382,7 +382,7 @@ public class AIGameController : MonoBehaviour {
 			currentEdge.GetComponent<SpriteRenderer>().color = p2Color;
 		}
 		edges.Add(currentEdge);
-		Vector2 firstSquare = new Vector2(currentEdge.transform.position.x, currentEdge.transform.position.y);
+		Vector2 edgePosition = new Vector2(currentEdge.transform.position.x, currentEdge.transform.position.y);
 		currentEdge = null;
 		lastDir = ' ';
 		//logic part
@@ -393,37 +393,37 @@ public class AIGameController : MonoBehaviour {
 		GameObject sq1 = null;
 		GameObject sq2 = null;
 		//if vertical
-		if (Mathf.Floor(firstSquare.x) == firstSquare.x) {
+		if (Mathf.Floor(edgePosition.x) == edgePosition.x) {
 			//find y
-			if (firstSquare.y == 2.5f) {
+			if (edgePosition.y == 2.5f) {
 				y = 0;
-			} else if (firstSquare.y == 1.5f) {
+			} else if (edgePosition.y == 1.5f) {
 				y = 1;
-			} else if (firstSquare.y == 0.5f) {
+			} else if (edgePosition.y == 0.5f) {
 				y = 2;
-			} else if (firstSquare.y == -0.5f) {
+			} else if (edgePosition.y == -0.5f) {
 				y = 3;
-			} else if (firstSquare.y == -1.5f) {
+			} else if (edgePosition.y == -1.5f) {
 				y = 4;
-			} else if (firstSquare.y == -2.5f) {
+			} else if (edgePosition.y == -2.5f) {
 				y = 5;
 			}
 
 			//find x
-			if (firstSquare.x == -2) {
+			if (edgePosition.x == -2) {
 				x = 0;
-			} else if (firstSquare.x == -1) {
+			} else if (edgePosition.x == -1) {
 				x = 1;
-			} else if (firstSquare.x == 0) {
+			} else if (edgePosition.x == 0) {
 				x = 2;
-			} else if (firstSquare.x == 1) {
+			} else if (edgePosition.x == 1) {
 				x = 3;
-			} else if (firstSquare.x == 2) {
+			} else if (edgePosition.x == 2) {
 				x = 3;
 			}
 
 			fSquare = x + y * width;
-			if (firstSquare.x > -2 && firstSquare.x < 2) {
+			if (edgePosition.x > -2 && edgePosition.x < 2) {
 				sSquare = fSquare - 1;
 			} 
 		}
@@ -432,37 +432,37 @@ public class AIGameController : MonoBehaviour {
 			x = 0;
 			y = 0;
 			//find x value
-			if (firstSquare.x == -1.5f) {
+			if (edgePosition.x == -1.5f) {
 				x = 0;
-			} else if (firstSquare.x == -0.5f) {
+			} else if (edgePosition.x == -0.5f) {
 				x = 1;
-			} else if (firstSquare.x == 0.5f) {
+			} else if (edgePosition.x == 0.5f) {
 				x = 2;
-			} else if (firstSquare.x == 1.5f) {
+			} else if (edgePosition.x == 1.5f) {
 				x = 3;
 			}
 
 			//find y
-			if (firstSquare.y == 3f) {
+			if (edgePosition.y == 3f) {
 				y = 0;
-			} else if (firstSquare.y == 2f) {
+			} else if (edgePosition.y == 2f) {
 				y = 0;
-			} else if (firstSquare.y == 1f) {
+			} else if (edgePosition.y == 1f) {
 				y = 1;
-			} else if (firstSquare.y == 0f) {
+			} else if (edgePosition.y == 0f) {
 				y = 2;
-			} else if (firstSquare.y == -1f) {
+			} else if (edgePosition.y == -1f) {
 				y = 3;
-			} else if (firstSquare.y == -2f) {
+			} else if (edgePosition.y == -2f) {
 				y = 4;
-			} else if (firstSquare.y == -3f) {
+			} else if (edgePosition.y == -3f) {
 				y = 5;
 			}
 
 			fSquare = x + y * width;
 			// A horizontal edge touches the box below it as well, except on the top and bottom
 			// borders.
-			if (firstSquare.y < 3f && firstSquare.y > -3f) {
+			if (edgePosition.y < 3f && edgePosition.y > -3f) {
 				sSquare = x + (y + 1) * width;
 			}
 
