@@ -229,8 +229,7 @@ public class AIGameController : MonoBehaviour {
 				// (-2,-3) to (2,3).
 				roundedFT = new Vector2(Mathf.Round(iCon.firstTouch.x), Mathf.Round(iCon.firstTouch.y));
 				roundedCP = new Vector2(Mathf.Round(iCon.currentLocation.x), Mathf.Round(iCon.currentLocation.y));
-				bool inG = InGrid(roundedFT);
-				if (inG) {
+				if (InGrid(roundedFT)) {
 					ShowGlow();
 					float x = 0f;
 					float y = 0f;
@@ -349,7 +348,7 @@ public class AIGameController : MonoBehaviour {
 	void SpawnSquares(GameObject parent) {
 		// Starts at 3.5 and is lowered before each row, so rows sit at y = 2.5 down to -2.5. Index
 		// = column + row * width, with row 0 at the top.
-		float tempY = (float)height / 2f + .5f;
+		float tempY = height / 2f + .5f;
 		for (int i = 0; i < height; i++) {
 			tempY -= 1;
 			for (int j = 0; j < width; j ++) {
