@@ -169,13 +169,13 @@ public class AIGameController : MonoBehaviour {
 		float x;
 		float y;
 		int i = 0;
-		bool escape = true;
+		bool searching = true;
 		char dir = ' ';
 		int[] arr = {0,1,2,3};
 		// Sides are tried in random order until one is free. If all four are taken, nothing is
 		// drawn.
 		List<int> listRand = RandomizeList(arr);
-		while (escape) {
+		while (searching) {
 			//left
 			if (listRand[i] == 0) {
 				x = sqX - 0.5f;
@@ -211,10 +211,10 @@ public class AIGameController : MonoBehaviour {
 				}
 				currentEdge = theLine;
 				AddEdge();
-				escape = false;
+				searching = false;
 			} else if (i == listRand.Count - 1) {
 				print("didn't draw line");
-				escape = false;
+				searching = false;
 			} 
 
 			i++;
